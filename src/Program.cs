@@ -36,7 +36,7 @@ namespace WMIConsole
                     // The value is rewritten for every board instance, so with several boards the
                     // last one returned is what other tools read. Trim removes surrounding
                     // whitespace from the model string.
-                    ThisApp.SetValue("MBModel", queryObj["Product"].ToString().Trim());
+                    ThisApp.SetValue("MBModel", Convert.ToString(queryObj["Product"]).Trim());
                 }
 
 

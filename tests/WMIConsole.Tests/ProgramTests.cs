@@ -61,7 +61,6 @@ namespace WMIConsole.Tests
         [Fact]
         public void EnclosureReport()
         {
-            Write("board_name", "X11SSL-F");
             Write("chassis_vendor", "Supermicro");
             Write("chassis_serial", "C123");
             Write("chassis_version", "0.1");
