@@ -37,6 +37,8 @@ namespace WMIConsole
                     // last one returned is what other tools read. Trim removes surrounding
                     // whitespace from the model string.
                     ThisApp.SetValue("MBModel", Convert.ToString(queryObj["Product"]).Trim());
+                    ThisApp.Close();
+                    software.Close();
                 }
 
 
