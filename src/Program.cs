@@ -32,7 +32,7 @@ namespace WMIConsole
                     // Opened writable because the model is stored under the machine-wide hive.
                     // Writing there needs administrative rights.
                     Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true);
-                    Microsoft.Win32.RegistryKey ThisApp = software.CreateSubKey("SUPERMICRO"); ;
+                    Microsoft.Win32.RegistryKey ThisApp = software.CreateSubKey("SUPERMICRO");
                     // The value is rewritten for every board instance, so with several boards the
                     // last one returned is what other tools read. Trim removes surrounding
                     // whitespace from the model string.
